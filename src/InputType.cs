@@ -1,0 +1,9 @@
+/// <summary>
+/// The kinds of input a GameObject can take.
+/// </summary>
+public enum InputType
+{
+    Touch,
+    Mouse,
+    Keyboard
+}
