@@ -12,9 +12,9 @@ public class FrameTests : Scene
     }
 
     /// <summary>
-    /// A chain hanging down from (0, 0), 100 between nodes.
+    /// A chain hanging down from (0, 0), 100 between nodes; a limited middle node keeps 150..210.
     /// </summary>
-    static LIK[] Chain()
+    static LIK[] Chain(bool limited = false)
     {
         LIK[] nodes = { Add<LIK>("Top"), Add<LIK>("Middle"), Add<LIK>("End") };
         for (int i = 0; i < nodes.Length; i++)
@@ -23,6 +23,9 @@ public class FrameTests : Scene
             nodes[i].Parent = i > 0 ? nodes[i - 1] : null;
             nodes[i].Child = i < 2 ? nodes[i + 1] : null;
         }
+        nodes[1].ShouldAngleBeLimited = limited;
+        nodes[1].StartAngle = 150;
+        nodes[1].AngleLimit = 60;
         return nodes;
     }
 
@@ -52,10 +55,7 @@ public class FrameTests : Scene
     [Fact]
     public void LimitedMiddleNodeEndsInsideItsLimit()
     {
-        LIK[] nodes = Chain();
-        nodes[1].ShouldAngleBeLimited = true;
-        nodes[1].StartAngle = 150;
-        nodes[1].AngleLimit = 60;
+        LIK[] nodes = Chain(limited: true);
 
         nodes[2].Move(new Vector2(100, -100));
         Assert.InRange(MiddleAngle(nodes), 149.9f, 210.1f);
@@ -81,10 +81,7 @@ public class FrameTests : Scene
     [Fact]
     public void DebugLinesShowWhetherTheChildIsInsideTheLimit()
     {
-        LIK[] nodes = Chain();
-        nodes[1].ShouldAngleBeLimited = true;
-        nodes[1].StartAngle = 150;
-        nodes[1].AngleLimit = 60;
+        LIK[] nodes = Chain(limited: true);
         Vector3 offset = new Vector3(0, 0, -350);
 
         nodes[2].transform.position = new Vector3(100, -100, 0);
