@@ -22,7 +22,7 @@ namespace UnityEngine
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
             foreach (GameObject gameObject in GameObject.live.ToArray())
             {
-                if (gameObject.activeSelf)
+                if (gameObject.active)
                 {
                     foreach (Component component in gameObject.components)
                     {

@@ -108,7 +108,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> live = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
-        bool active = true;
+        internal bool active = true;
 
         public GameObject(string name)
         {
@@ -145,8 +145,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        internal bool activeSelf { get { return active; } }
 
         public static GameObject Find(string name)
         {
