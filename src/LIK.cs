@@ -135,14 +135,16 @@ public class LIK : MonoBehaviour
             // Wraps the signed radian difference into degrees in [0, 360). For example, -90
             // becomes 270.
             angleBetween = ((angleBetween * Mathf.Rad2Deg + 360) % 360);
-            // The bounds are exclusive, so an angle exactly on a bound counts as outside, and the
-            // clamp then leaves it unchanged.
+            // The bounds are exclusive, so an angle exactly on a bound counts as outside, and is
+            // then left unchanged.
             isInside = angleBetween > StartAngle && angleBetween < StartAngle + AngleLimit;
             if (!isInside)
             {
-                // forces the transform to be on the limit
+                // forces the transform onto the nearer limit, measured around the circle, so an
+                // angle just below StartAngle that wrapped to near 360 goes to StartAngle
 
-                angleBetween = Mathf.Clamp(angleBetween, StartAngle, StartAngle + AngleLimit);
+                float pastLimit = (angleBetween - StartAngle - AngleLimit + 720) % 360;
+                angleBetween = pastLimit < (360 - AngleLimit) / 2 ? StartAngle + AngleLimit : StartAngle;
 
                 // The neighbour the change did not come from is moved onto the clamped bound, at
                 // its own link length.

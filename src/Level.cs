@@ -276,13 +276,13 @@ public class Level : MonoBehaviour {
                 if (_leftBonus.HasLeftBonus)
                 {
                     _leftBonus.LeftBonus.Parent = Parent;
-                    _leftBonus.LeftBonus = null;
+                    _leftBonus.SetLeftBonusToNull();
                 }
 
                 if (_leftBonus.HasRightBonus)
                 {
                     _leftBonus.RightBonus.Parent = Parent;
-                    _leftBonus.RightBonus = null;
+                    _leftBonus.SetRightBonusToNull();
                 }
                 
                 _leftBonus.Parent = this;
@@ -319,13 +319,13 @@ public class Level : MonoBehaviour {
                 if (_rightBonus.HasLeftBonus)
                 {
                     _rightBonus.LeftBonus.Parent = Parent;
-                    _rightBonus.LeftBonus = null;
+                    _rightBonus.SetLeftBonusToNull();
                 }
 
                 if (_rightBonus.HasRightBonus)
                 {
                     _rightBonus.RightBonus.Parent = Parent;
-                    _rightBonus.RightBonus = null;
+                    _rightBonus.SetRightBonusToNull();
                 }
 
                 _rightBonus.Parent = this;

@@ -17,6 +17,6 @@ public class MagnetFeedbackPositioner : MonoBehaviour
 	void Update () 
 	{
         _localTransform.position = Target.position;
-        _localTransform.localPosition += _defaultDistance;
+        _localTransform.position += _defaultDistance;
     }
 }

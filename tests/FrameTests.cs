@@ -63,6 +63,14 @@ public class FrameTests : Scene
         nodes[0].Move(new Vector2(100, -200));
         Assert.InRange(MiddleAngle(nodes), 149.9f, 210.1f);
         Assert.Equal(100, (nodes[2].transform.position - nodes[1].transform.position).magnitude, 3);
+
+        // Just below a start bound of 0 the angle reads about 355: it goes to the near bound, 0.
+        nodes = Chain(limited: true);
+        nodes[1].StartAngle = 0;
+        nodes[1].AngleLimit = 130;
+        nodes[2].transform.position = new Vector3(-9, 0, 0);
+        nodes[0].Move(new Vector2(0, 0));
+        Assert.True(MiddleAngle(nodes) < 0.1f || MiddleAngle(nodes) > 359.9f, "angle " + MiddleAngle(nodes));
     }
 
     [Fact]

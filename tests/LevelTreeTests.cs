@@ -64,21 +64,27 @@ public class LevelTreeTests : Scene
     [Fact]
     public void NestedBonusGoesToParentAndReleasedBonusIsCleared()
     {
-        Level root = NewLevel("Root"), a = NewLevel("A"), bonus = NewLevel("Bonus"), nested = NewLevel("Nested");
+        Level root = NewLevel("Root"), a = NewLevel("A"), other = NewLevel("Other"), bonus = NewLevel("Bonus"), nested = NewLevel("Nested");
         root.AddChildAsLast(a);
-        root.AddChildAsLast(bonus);
-        bonus.RightBonus = nested;
+        other.AddChildAsLast(bonus);
+        bonus.LeftBonus = nested;
 
         a.RightBonus = bonus;
 
-        Assert.False(bonus.HasRightBonus);
+        Assert.False(bonus.HasLeftBonus);
         Assert.Same(root, nested.Parent);
-        Assert.Same(nested, root.ChildLevels[root.ChildLevels.Length - 1]);
+        Assert.DoesNotContain(nested, other.ChildLevels);
+
+        // A new bonus with no Parent of its own gives up its nested bonus in the same way.
+        Level left = NewLevel("Left"), inner = NewLevel("Inner");
+        left.LeftBonus = inner;
+        a.LeftBonus = left;
+        Assert.False(left.HasLeftBonus);
+        Assert.Same(root, inner.Parent);
 
         bonus.Release();
         Assert.False(a.HasRightBonus);
 
-        a.LeftBonus = NewLevel("Left");
         a.HardReset();
         Assert.False(a.HasLeftBonus);
         Assert.Null(a.Parent);

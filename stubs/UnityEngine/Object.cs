@@ -86,15 +86,6 @@ namespace UnityEngine
         public Vector3 position;
 
         /// <summary>
-        /// The same as position: the stand-in has no parenting.
-        /// </summary>
-        public Vector3 localPosition
-        {
-            get { return position; }
-            set { position = value; }
-        }
-
-        /// <summary>
         /// The object's up direction, always of unit length.
         /// </summary>
         public Vector3 up
