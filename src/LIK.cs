@@ -146,7 +146,7 @@ public class LIK : MonoBehaviour
                 float pastLimit = (angleBetween - StartAngle - AngleLimit + 720) % 360;
                 angleBetween = pastLimit < (360 - AngleLimit) / 2 ? StartAngle + AngleLimit : StartAngle;
 
-                // The neighbour the change did not come from is moved onto the clamped bound, at
+                // The neighbour the change did not come from is moved onto that bound, at
                 // its own link length.
                 if (previousParentOrChild == Parent)
                 {
