@@ -372,8 +372,6 @@ public class Level : MonoBehaviour {
             _childLevels.Remove(child);
             child._parent = null;
 
-            Level next = child._next;
-
             if (child._next != null)
             {
                 child._next._previous = child._previous;
@@ -381,7 +379,7 @@ public class Level : MonoBehaviour {
 
             if (child._previous != null)
             {
-                child._previous._next = next;
+                child._previous._next = child._next;
             }
 
             child._next = null;
@@ -402,12 +400,11 @@ public class Level : MonoBehaviour {
     /// </summary>
     public void Reset()
     {
-        Level nullLevel = null;
-        RightBonus = nullLevel;
-        LeftBonus = nullLevel;
-        Next = nullLevel;
-        Previous = nullLevel;
-        Parent = nullLevel;
+        RightBonus = null;
+        LeftBonus = null;
+        Next = null;
+        Previous = null;
+        Parent = null;
         _childLevels.Clear();
     }
 

@@ -19,10 +19,10 @@ public class Loader : MonoBehaviour
         // DestroyGalaxy is a one-shot flag and is cleared once used.
         if (DestroyGalaxy)
         {
-            GameObject _background = GameObject.Find("GUICameraParticleStars");
-            if (_background != null)
+            GameObject background = GameObject.Find("GUICameraParticleStars");
+            if (background != null)
             {
-                Destroy(_background);
+                Destroy(background);
             }
 
             DestroyGalaxy = false;

@@ -57,8 +57,7 @@ public class LookAtTarget : MonoBehaviour
             angle %= Mathf.PI + Mathf.PI;
 
             float clampedAngle = Mathf.Clamp(angle * Mathf.Rad2Deg, AngleLimitBegin, AngleLimitEnd) * Mathf.Deg2Rad;
-            Vector3 rotTarget;
-            rotTarget  = new Vector3();
+            Vector3 rotTarget = new Vector3();
             rotTarget.x = Mathf.Cos(angle1 - clampedAngle);
             rotTarget.y  = Mathf.Sin(angle1 - clampedAngle);
 
